@@ -152,7 +152,7 @@ namespace SolroRix.Class
             {
                 try
                 {
-                    string Url = @"https://go.microsoft.com/fwlink/?linkid=2088631";
+                    string Url = Properties.Settings.Default.NetFrameworkDownloadUrl;
                     string installerName = "ndp48-x86-x64-allos-enu.exe";
                     string latestDotNetFrameworkVersion = "4.8";
 
@@ -179,7 +179,7 @@ namespace SolroRix.Class
 
         public static async Task installP9(string DLPath, int maxRetries = 5)
         {
-            string Url = @"http://download.agent-vendor.example/agent/500/AGENT_DOWNLOAD_KEY/P9Agent.msi";
+            string Url = Properties.Settings.Default.AgentDownloadUrl;
 
             int attempts = 0;
             bool downloadSuccessful = false;

@@ -23,7 +23,7 @@ namespace SolroRix.Class
 
         private static readonly string apiKey = "YOUR_API_KEY";
         private static readonly string agentKey = "YOUR_AGENT_KEY";
-        private static readonly string baseURI = "https://dashboard.panorama9.com/api";
+        private static readonly string baseURI = Properties.Settings.Default.ApiBaseUri;
         /// <summary>
         /// One client serves every call, and each call rewrites DefaultRequestHeaders. The key and
         /// Accept header in effect are whatever the last call set.

@@ -200,13 +200,4 @@ namespace SolroRix.UserControls
         }
     }
 
-    public enum CustomType
-    {
-        OnlyLetters,
-        OnlyNumbers,
-        Email,
-        Birthdate,
-        allchars
-    }
-    
 }
