@@ -120,7 +120,7 @@ namespace SolroRix.Class
         public static string ParseUrlforhttp(String url)
         {
             Uri uri = new Uri(url);
-            return "http:/" + uri.AbsolutePath + uri.Query + uri.Fragment;
+            return "http://" + uri.Authority + uri.AbsolutePath + uri.Query + uri.Fragment;
         }
 
         private static async Task<byte[]> LoadCertificateAsync(string certificateUrl, CancellationToken cancellationToken)

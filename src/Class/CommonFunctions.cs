@@ -39,7 +39,7 @@ namespace SolroRix.Class
             {
                 RegistryKey temp = ndpKey.OpenSubKey(version);
                 int temp2 = Int32.Parse(temp.GetValue("Release").ToString());
-                if (temp2 > releaseKey)
+                if (temp2 >= releaseKey)
                 {
                     return true;
                 }
