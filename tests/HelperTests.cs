@@ -35,9 +35,10 @@ namespace Tests
             // Mono's FileInfo takes no backslash path, so the log is pointed at a plain path for this test.
             FieldInfo path = typeof(logmanager).GetField("logFilePath", BindingFlags.NonPublic | BindingFlags.Static);
             string logFile = Path.Combine(Path.GetTempPath(), "solrorix-log-test", "installIG.log"), windowsLog = (string)path.GetValue(null);
+            if (Directory.Exists(Path.GetDirectoryName(logFile)))
+                Directory.Delete(Path.GetDirectoryName(logFile), true);
             Directory.CreateDirectory(Path.GetDirectoryName(logFile));
             File.WriteAllText(logFile, new string('x', 10 * 1024 * 1024 + 1));
-            File.Delete(logFile + ".0");
             path.SetValue(null, logFile);
             try
             {
@@ -47,6 +48,16 @@ namespace Tests
                 logmanager.Log("first line after rotation", "INFO");
                 Assert.Equal(10 * 1024 * 1024 + 1, new FileInfo(logFile + ".0").Length);
                 Assert.EndsWith("[INFO] first line after rotation" + Environment.NewLine, File.ReadAllText(logFile));
+
+                // A folder at .0 makes the move fail: the error is logged once and the backups stay.
+                File.Delete(logFile + ".0");
+                Directory.CreateDirectory(logFile + ".0");
+                File.WriteAllText(logFile + ".1", "backup");
+                File.WriteAllText(logFile, new string('x', 10 * 1024 * 1024 + 1));
+                logmanager.Log("line after a failed rotation", "INFO");
+                Assert.Equal("backup", File.ReadAllText(logFile + ".2"));
+                Assert.Single(Regex.Matches(File.ReadAllText(logFile), "Could not rotate error log"));
+                Assert.EndsWith("[INFO] line after a failed rotation" + Environment.NewLine, File.ReadAllText(logFile));
             }
             finally
             {
@@ -59,7 +70,20 @@ namespace Tests
         {
             string date = QueryApi.RemoveInvalidChars("01.02-1990 ");
             Assert.Equal("01/02/1990", date);
-            Assert.Equal(new DateTimeOffset(new DateTime(1990, 2, 1)).ToUnixTimeSeconds(), QueryApi.DateStringToTimestamp(date));
+            Assert.Equal(633830400, QueryApi.DateStringToTimestamp(date));
+            // East of UTC the date stays the same day.
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Europe/Madrid");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                Assert.Equal(633830400, QueryApi.DateStringToTimestamp(date));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
             Assert.Throws<FormatException>(() => QueryApi.DateStringToTimestamp(QueryApi.RemoveInvalidChars("1/2/1990")));
         }
 

@@ -64,6 +64,9 @@ namespace Tests
             Assert.Equal("612345678", device["intercom_phone"]);
             Assert.Equal("28001", device["intercom_postcode"]);
             Assert.Equal(QueryApi.DateStringToTimestamp("31/12/1990"), device["intercom_birthdate"]);
+
+            // The stand-in answers an unknown client with 404 and an empty body.
+            Assert.False(await QueryApi.updateDevice("501", "ana@example.com"));
         }
 
         [Fact]

@@ -104,8 +104,8 @@ namespace SolroRix.Class
             }
             catch (Exception ex)
             {
-                // If rotation fails, just log the error but don't overwrite
-                Log($"Could not rotate error log: {ex.Message}", "ERROR");
+                // If rotation fails, just log the error but don't overwrite, and don't rotate again
+                File.AppendAllText(logFilePath, $"{DateTime.Now} [ERROR] Could not rotate error log: {ex.Message}" + Environment.NewLine);
             }
         }
     }

@@ -189,13 +189,13 @@ namespace SolroRix.Class
         }
 
         /// <summary>
-        /// The parsed date has an unspecified kind, so ToUniversalTime treats it as local time. In
-        /// UTC+1, "01/01/1970" gives -3600. Seconds are truncated to an int, which covers roughly
-        /// 1901 to 2038.
+        /// The date is read as midnight UTC, so "01/01/1970" gives 0 in any time zone. Seconds are
+        /// truncated to an int, which covers roughly 1901 to 2038.
         /// </summary>
         public static int DateStringToTimestamp(string dateString)
         {
-            DateTime date = DateTime.ParseExact(dateString, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            DateTime date = DateTime.ParseExact(dateString, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture,
+                System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal);
             TimeSpan timeSpan = date.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             return (int)timeSpan.TotalSeconds;
         }
@@ -291,7 +291,7 @@ namespace SolroRix.Class
             return "1";
         }
         /// <summary>
-        /// Success means an empty response body, whatever the status code. A non-empty body retries
+        /// Success means a success status code with an empty response body. Any other answer retries
         /// at once without a pause, and exceptions pause 5 s except on the last attempt. Every path
         /// that doesn't return sets failed, so finishing the loop yields false.
         /// </summary>
@@ -319,8 +319,8 @@ namespace SolroRix.Class
 
                     string result = response.Content.ReadAsStringAsync().ConfigureAwait(false).GetAwaiter().GetResult();
 
-                    // Check if result is empty - This means succesful
-                    if (string.IsNullOrEmpty(result))
+                    // Check if status is success and result is empty - This means succesful
+                    if (response.IsSuccessStatusCode && string.IsNullOrEmpty(result))
                     {
                         return true;
                     }

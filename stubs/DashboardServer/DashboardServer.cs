@@ -3,7 +3,8 @@
 // Usage: DashboardServer.exe PORT INSTALLER_EXE DEVICES_FILE CLIENT_ID...
 //   GET  /api/msp/clients/{cid}            the client's JSON (OAuth header required)
 //   GET  /certs/{cid}.pfx                  a PKCS#12 made for the client, openssl's old ciphers
-//   POST /api/{cid}/devices/preprovision   checks the device, appends it to DEVICES_FILE, empty body
+//   POST /api/{cid}/devices/preprovision   checks the device, appends it to DEVICES_FILE, empty body;
+//                                          404 with an empty body for an unknown client
 //   GET  any path ending in .msi, /fwlink/ INSTALLER_EXE (the stand-in installers)
 using System;
 using System.Collections.Generic;
@@ -83,6 +84,11 @@ static class DashboardServer
         }
         if (request.HttpMethod == "POST" && authorized && device.Success)
         {
+            if (!clients.Contains(device.Groups[1].Value))
+            {
+                status = 404;
+                return new byte[0];
+            }
             string error = Preprovision(device.Groups[1].Value, new StreamReader(request.InputStream).ReadToEnd());
             status = error == "" ? 200 : 400;
             return Encoding.UTF8.GetBytes(error);
