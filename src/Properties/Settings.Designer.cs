@@ -33,7 +33,7 @@ namespace SolroRix.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://download.agent-vendor.example/agent/500/AGENT_DOWNLOAD_KEY/P9Agent.msi")]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://download.agent-vendor.example/agent/500/AGENT_DOWNLOAD_KEY/P9Agent.msi")]
         public string AgentDownloadUrl {
             get {
                 return ((string)(this["AgentDownloadUrl"]));

@@ -57,6 +57,7 @@ namespace SolroRix.UserControls
                     this.rTxtDefault.SelectionColor = Color.Red;
                 }
                 this.picTick.Visible = false;
+                this.lblError.Visible = false;
                 this.isValid = false;
                 
 
