@@ -37,9 +37,9 @@ namespace SolroRix.Class
 
             foreach (string version in subkeyNames)
             {
-                RegistryKey temp = ndpKey.OpenSubKey(version);
-                int temp2 = Int32.Parse(temp.GetValue("Release").ToString());
-                if (temp2 >= releaseKey)
+                RegistryKey versionKey = ndpKey.OpenSubKey(version);
+                int release = Int32.Parse(versionKey.GetValue("Release").ToString());
+                if (release >= releaseKey)
                 {
                     return true;
                 }

@@ -15,7 +15,7 @@ namespace SolroRix.Class
         private const int MaxLogBackups = 3; // Keep last 3 log files
 
         private static string logFilePath = @"C:\Temp\installIG.log";
-        private static string ERROR_LEVEL_LOGGING = "INFO";
+        private static string LOG_LEVEL = "INFO";
         /// <summary>
         /// Ordered from least to most verbose. A message is written when its index is at or below
         /// the configured level's index.
@@ -27,7 +27,7 @@ namespace SolroRix.Class
 
         public static void Log(string message, string level)
         {
-            var idxLogLevelToLog = LOG_LEVEL_HIERARCHY.IndexOf(ERROR_LEVEL_LOGGING);
+            var idxLogLevelToLog = LOG_LEVEL_HIERARCHY.IndexOf(LOG_LEVEL);
             // An unknown message level gives -1, which always passes the check below.
             var idxLogLevel = LOG_LEVEL_HIERARCHY.IndexOf(level);
 
