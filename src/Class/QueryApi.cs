@@ -75,8 +75,7 @@ namespace SolroRix.Class
                     {
                         // After cleanup the birthdate must be exactly dd/MM/yyyy. Otherwise
                         // ParseExact throws and the whole call returns false.
-                        int intDate = DateStringToTimestamp(RemoveInvalidChars(birthdate));
-                        d.intercom_birthdate = intDate;
+                        d.intercom_birthdate = DateStringToTimestamp(RemoveInvalidChars(birthdate));
                     }
                     if (!postcode.IsNullOrEmptyOrWhitespace())
                         d.intercom_postcode = postcode;

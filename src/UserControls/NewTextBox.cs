@@ -107,10 +107,9 @@ namespace SolroRix.UserControls
             try
             {
                 this.placeholder = text;
-                string q = " *";
                 if (req)
                 {
-                    text = text + q;
+                    text = text + " *";
                 }
                 this.rTxtDefault.Text = text;
                 this.lblDefault.Text = text;
